@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class SingletonComponent {
+    public SingletonComponent() {
+
+    }
+}
