@@ -9,7 +9,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
     //
     // Public Constants
     //
-    const string URL_GP = "https://gateway.quizportal.example/mobilegateway/";
+    static readonly string URL_GP = System.Environment.GetEnvironmentVariable("QUIZ_GATEWAY_URL") ?? "https://gateway.quizportal.example/mobilegateway/";
 
     //
     // Global Public Instance Variables
