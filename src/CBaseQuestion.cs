@@ -2,6 +2,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class CBaseQuestion : CBaseComponent {
+    //types
+    public enum EQuestionState {
+        Inactive,
+        Preparing,
+        Asking,
+        Entering,
+        Answering,
+        Checking,
+        Exiting
+    }
+
     //references
     public AudioClip CorrectSound;
     public AudioClip IncorrectSound;

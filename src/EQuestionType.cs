@@ -1,0 +1,2 @@
+// Lets the question classes name CQuestionInfo.EQuestionType as plain EQuestionType.
+global using EQuestionType = CQuestionInfo.EQuestionType;
