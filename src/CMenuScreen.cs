@@ -155,8 +155,9 @@ public class CMenuScreen : CBaseComponent {
   protected override void vSlowUpdate() {
     if (CNetworkManager.Tournament != null && CNetworkManager.Tournament.fAvailable) {
       TournamentTimeLabel.text = CNetworkManager.Tournament.strRemainingTime;
+      TournamentImage.mainTexture = CNetworkManager.Tournament.IconImage;
     }
-    else {
+    else if (CNetworkManager.Tournament != null) {
       TournamentWidget.height = 0;
       TournamentWidget.gameObject.SetActive(false);
       TournamentButton.gameObject.SetActive(false);
