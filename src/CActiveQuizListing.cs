@@ -23,13 +23,13 @@ public class CActiveQuizListing : CBaseComponent
 
         CNetworkManager.vGetQuizResults(Registry.strName, delegate(CQuizResults p_Results, int p_nCount)
         {
-            if (p_nCount >= 3)
+            if (p_nCount >= Registry.unMaxAttempts)
             {
                 PlayedCount.text = "[FF0000]X[-]";
             }
             else
             {
-                PlayedCount.text = (3 - p_nCount).ToString();
+                PlayedCount.text = (Registry.unMaxAttempts - p_nCount).ToString();
             }
 
             UnplayedButton.gameObject.SetActive(false);

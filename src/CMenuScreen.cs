@@ -100,6 +100,7 @@ public class CMenuScreen : CBaseComponent {
 
   void Awake() {
     CNetworkManager.vGetCompleted(delegate {
+      vRefreshQuizzes();
     }, null);
 
     CNetworkManager.vGetProducts(delegate {
@@ -245,21 +246,11 @@ public class CMenuScreen : CBaseComponent {
           break;
         case 2:
           CNetworkManager.vDeclineChallenge(p_ChallengeListing.Challenge, null, null);
-          Destroy(m_dictOpenChallengeButtons[p_ChallengeListing]);
-          m_dictOpenChallengeButtons.Remove(p_ChallengeListing);
-          m_dictAllChallengeButtons.Remove(p_ChallengeListing);
-          OpenChallengesGrid.Reposition();
-          ChallengesTable.Reposition();
-          ChallengesPanel.Refresh();
+          vRefreshChallenges();
           break;
         case 3:
           CNetworkManager.vDeclineChallenge(p_ChallengeListing.Challenge, null, null);
-          Destroy(m_dictOpenChallengeButtons[p_ChallengeListing]);
-          m_dictOpenChallengeButtons.Remove(p_ChallengeListing);
-          m_dictAllChallengeButtons.Remove(p_ChallengeListing);
-          OpenChallengesGrid.Reposition();
-          ChallengesTable.Reposition();
-          ChallengesPanel.Refresh();
+          vRefreshChallenges();
           vCreateChallenge(p_ChallengeListing.Challenge.strChallenger);
           break;
       }
@@ -632,7 +623,7 @@ public class CMenuScreen : CBaseComponent {
   }
 
   public void vCloseListings() {
-    if (CurrentCategory == ECategory.New || CurrentCategory == ECategory.Max) {
+    if (CurrentCategory == ECategory.New || CurrentCategory == ECategory.All) {
       vChangeMenu(EMenu.Main);
     }
     else {
