@@ -234,7 +234,7 @@ public abstract class CBaseComponent : MonoBehaviour
 	public bool InLayerMask(LayerMask p_Mask)
 	{
 		//If any of the bits match, we get a nonzero result;
-		return (p_Mask.value & (1 << _gameobject.layer)) > 0;
+		return (p_Mask.value & (1 << _gameobject.layer)) != 0;
 	}
 	
 	//Searches recursively up toward the root and returns the first found component of the requested type;

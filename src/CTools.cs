@@ -309,7 +309,7 @@ public abstract class CTools
 
     public static void vUnsort<T>( ref List<T> p_lstList, int t_nMin, int t_nMax, uint p_unShuffles = 50 )
     {
-        if (t_nMin == t_nMax)
+        if (t_nMin >= t_nMax)
             return;
 
         for (uint i = 0; i < p_unShuffles; ++i)
