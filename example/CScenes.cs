@@ -72,6 +72,11 @@ public static class CScenes
     static void vBuildMenu()
     {
         CMenuScreen t_Menu = BuildScreen("Menu", typeof(CMenuScreen)).GetComponent<CMenuScreen>();
+        // The leaderboard filters, wired to vShow*Leaderboard in the scene.
+        foreach (string t_strFilter in new string[] { "StoreToggle", "AreaToggle", "RegionToggle", "NationToggle" })
+        {
+            Engine.Build(t_strFilter, t_Menu.transform, typeof(UIToggle));
+        }
         vHide(t_Menu.ChallengePrefab, t_Menu.ListingPrefab, t_Menu.TeammateEntryPrefab, t_Menu.LeaderboardEntryPrefab,
               t_Menu.OpenChallengePrefab, t_Menu.YourChallengePrefab, t_Menu.OldChallengePrefab);
     }

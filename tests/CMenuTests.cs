@@ -108,20 +108,18 @@ public class CMenuTests : CAppTest
     public void LeaderboardFiltersFollowTheToggleThatIsTurnedOn()
     {
         vToMenuWithListings();
-        UIToggle t_Toggle = new GameObject("FilterToggle").AddComponent<UIToggle>();
         vRun("call Menu vLeaderboardsPressed");
         Assert.Equal(1f, rAlpha("LeaderboardPanel"));
         Assert.Equal("mara.quill, theo.brandt", strListed("LeaderboardTable"));
-        string[,] t_astrFilters = { { "vShowRegionLeaderboard", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowAreaLeaderboard", "mara.quill, theo.brandt" },
-            { "vShowNationLeaderboard", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowStoreLeaderboard", "mara.quill, theo.brandt" } };
+        string[,] t_astrFilters = { { "vShowRegionLeaderboard RegionToggle", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowAreaLeaderboard AreaToggle", "mara.quill, theo.brandt" },
+            { "vShowNationLeaderboard NationToggle", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowStoreLeaderboard StoreToggle", "mara.quill, theo.brandt" } };
         for (int i = 0; i < t_astrFilters.GetLength(0); i++)
         {
-            t_Toggle.value = false;
-            vRun("call Menu " + t_astrFilters[i, 0] + " FilterToggle");
+            vRun("call Menu " + t_astrFilters[i, 0]);
             Assert.Equal(t_astrFilters[i, 1], strListed("LeaderboardTable"));
         }
         // The toggle that is turned off changes nothing.
-        vRun("call Menu vShowNationLeaderboard FilterToggle");
+        vRun("call Menu vShowNationLeaderboard NationToggle");
         Assert.Equal("mara.quill, theo.brandt", strListed("LeaderboardTable"));
         vRun("call Menu vCloseLeaderboard", "wait 1.5");
         Assert.Equal(0f, rAlpha("LeaderboardPanel"));
