@@ -186,33 +186,46 @@ public static class CHost
         StringBuilder t_Out = new StringBuilder();
         foreach (GameObject t_Object in Engine.Objects)
         {
-            if (t_Object == null || !t_Object.activeInHierarchy)
+            if (t_Object != null && t_Object.transform.parent == null)
             {
-                continue;
-            }
-            string t_strPath = strPath(t_Object);
-            UILabel t_Label = t_Object.GetComponent<UILabel>();
-            UIInput t_Input = t_Object.GetComponent<UIInput>();
-            UIToggle t_Toggle = t_Object.GetComponent<UIToggle>();
-            UITexture t_Texture = t_Object.GetComponent<UITexture>();
-            if (t_Label != null)
-            {
-                t_Out.AppendLine(t_strPath + " = \"" + t_Label.text + "\"");
-            }
-            if (t_Input != null)
-            {
-                t_Out.AppendLine(t_strPath + " [input] \"" + t_Input.value + "\"");
-            }
-            if (t_Toggle != null)
-            {
-                t_Out.AppendLine(t_strPath + " [toggle] " + t_Toggle.value);
-            }
-            if (t_Texture != null)
-            {
-                t_Out.AppendLine(t_strPath + " [texture] " + (t_Texture.mainTexture == null ? "none" : t_Texture.mainTexture.name));
+                vScreen(t_Object, t_Out);
             }
         }
         return t_Out.ToString();
+    }
+
+    // The object and its children, in their order.
+    static void vScreen(GameObject p_Object, StringBuilder p_Out)
+    {
+        if (!p_Object.activeSelf)
+        {
+            return;
+        }
+        string t_strPath = strPath(p_Object);
+        UILabel t_Label = p_Object.GetComponent<UILabel>();
+        UIInput t_Input = p_Object.GetComponent<UIInput>();
+        UIToggle t_Toggle = p_Object.GetComponent<UIToggle>();
+        UITexture t_Texture = p_Object.GetComponent<UITexture>();
+        if (t_Label != null)
+        {
+            p_Out.AppendLine(t_strPath + " = \"" + t_Label.text + "\"");
+        }
+        if (t_Input != null)
+        {
+            p_Out.AppendLine(t_strPath + " [input] \"" + t_Input.value + "\"");
+        }
+        if (t_Toggle != null)
+        {
+            p_Out.AppendLine(t_strPath + " [toggle] " + t_Toggle.value);
+        }
+        if (t_Texture != null)
+        {
+            p_Out.AppendLine(t_strPath + " [texture] " + (t_Texture.mainTexture == null ? "none" : t_Texture.mainTexture.name));
+        }
+        for (int i = 0; i < p_Object.transform.childCount; i++)
+        {
+            vScreen(p_Object.transform.GetChild(i).gameObject, p_Out);
+        }
     }
 
     // A tap, as NGUI delivers it: nothing when the object's collider is off, else OnClick to its components.

@@ -88,6 +88,12 @@ public static class CScenes
         {
             t_Question.CorrectSound = new AudioClip("CorrectSound", 1f);
             t_Question.IncorrectSound = new AudioClip("IncorrectSound", 1f);
+            // Each answer's label and check mark sit on its button.
+            for (int i = 0; i < t_Question.AnswerButtons.Count; i++)
+            {
+                t_Question.AnswerLabels[i].transform.SetParent(t_Question.AnswerButtons[i].transform);
+                t_Question.AnswerChecks[i].transform.SetParent(t_Question.AnswerButtons[i].transform);
+            }
         }
         // The sort question's answers are ordered by the player inside its table.
         foreach (UIToggle t_Answer in t_Quiz.SortPrefab.AnswerButtons)
