@@ -100,7 +100,12 @@ public static class CHost
                     break;
             }
         }
-        catch (Exception t_Error) when (!(t_Error is TargetInvocationException))
+        catch (TargetInvocationException t_Error)
+        {
+            // Logged, as Unity does for a handler that throws.
+            UnityEngine.Debug.LogException(t_Error.InnerException);
+        }
+        catch (Exception t_Error)
         {
             Console.WriteLine("Command failed: " + t_Error.Message);
         }
