@@ -24,14 +24,14 @@ public static class CScenes
         Engine.RegisterResource("Popup/Two", delegate { return BuildPopup<CPopupTwo>("PopupTwo"); });
         Engine.RegisterResource("Popup/Three", delegate { return BuildPopup<CPopupThree>("PopupThree"); });
         Engine.RegisterResource("Popup/List", BuildPopupList);
-        Engine.RegisterResource("Transitions/CSonyTransition", delegate
+        Engine.RegisterResource("Transitions/LoadingTransition", delegate
         {
-            GameObject t_Prefab = Engine.BuildPrefab("CSonyTransition", typeof(CSonyTransition));
+            GameObject t_Prefab = Engine.BuildPrefab("LoadingTransition", typeof(CSonyTransition));
             t_Prefab.GetComponent<CSonyTransition>().LoadingSound = new AudioClip("LoadingSound", 1f);
             return t_Prefab;
         });
         Engine.RegisterResource("Transitions/SMFadeTransition", delegate { return Engine.BuildPrefab("SMFadeTransition", typeof(SMTransition)); });
-        SMSceneManager.DefaultTransitionPrefab = "Transitions/CSonyTransition";
+        SMSceneManager.DefaultTransitionPrefab = "Transitions/LoadingTransition";
     }
 
     static string strSetting(string p_strName, string p_strDefault)
