@@ -12,7 +12,7 @@ public static class CHost
 {
     public const float FRAME_TIME = 1f / 30f;
 
-    // The example runs in real time; the tests let the frames run as fast as the network allows.
+    // The example runs in real time; the tests let the app run ten times as fast, which the network keeps up with.
     public static bool RealTime = false;
     public static CGatewayServer Gateway { get; private set; }
 
@@ -39,7 +39,7 @@ public static class CHost
         }
         else
         {
-            Thread.Sleep(1);
+            Thread.Sleep((int)(FRAME_TIME * 100));
         }
         m_Clock.Restart();
         Engine.Step(t_rDelta);
