@@ -72,6 +72,11 @@ public static class CScenes
     static void vBuildMenu()
     {
         CMenuScreen t_Menu = BuildScreen("Menu", typeof(CMenuScreen)).GetComponent<CMenuScreen>();
+        // The tournament panel holds its labels and icon.
+        foreach (Component t_Part in new Component[] { t_Menu.TournamentNameLabel, t_Menu.TournamentImage, t_Menu.TournamentPrizeLabel, t_Menu.TournamentTimeLabel })
+        {
+            t_Part.transform.SetParent(t_Menu.TournamentWidget.transform);
+        }
         // The leaderboard filters, wired to vShow*Leaderboard in the scene.
         foreach (string t_strFilter in new string[] { "StoreToggle", "AreaToggle", "RegionToggle", "NationToggle" })
         {
