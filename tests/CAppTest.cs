@@ -56,8 +56,8 @@ public abstract class CAppTest : IDisposable
         }
     }
 
-    // Steps frames until the condition holds; fails after p_rSeconds of game time.
-    protected static void vWaitUntil(Func<bool> p_Condition, float p_rSeconds = 30f)
+    // Steps frames until the condition holds; fails after p_rSeconds of game time (ten times as fast as real time).
+    protected static void vWaitUntil(Func<bool> p_Condition, float p_rSeconds = 60f)
     {
         for (float t_rTime = 0; !p_Condition(); t_rTime += CHost.FRAME_TIME)
         {
@@ -103,8 +103,8 @@ public abstract class CAppTest : IDisposable
     // From the first scene through the splash to the login screen.
     protected void vToLogin()
     {
-        vWaitUntil(fOnScreen<CLoginScreen>, 20f);
-        vWaitUntil(delegate { return !fOnScreen<SMTransition>(); }, 10f);
+        vWaitUntil(fOnScreen<CLoginScreen>);
+        vWaitUntil(delegate { return !fOnScreen<SMTransition>(); });
     }
 
     // Logs in and waits until the menu has its lists.

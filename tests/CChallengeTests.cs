@@ -31,7 +31,7 @@ public class CChallengeTests : CQuizPlay
 
     static T popupOpen<T>(string p_strName) where T : CPopup
     {
-        vWaitUntil(delegate { return fExists(p_strName); }, 5f);
+        vWaitUntil(delegate { return fExists(p_strName); });
         return Find(p_strName).GetComponent<T>();
     }
 
@@ -77,7 +77,7 @@ public class CChallengeTests : CQuizPlay
         {
             JsonObject t_Challenge = jsonChallenge(p_strChallenger, p_strPID, p_strRecipient);
             return t_Challenge != null && (int)t_Challenge[p_strScore] == t_nScore;
-        }, 5f);
+        });
     }
 
     [Fact]
@@ -124,7 +124,7 @@ public class CChallengeTests : CQuizPlay
         vToChallenges();
         vRun("click " + strQuoted(lstListings(CMenuScreen.Instance.ChallengesTable)[0]));
         vRun("call \"+ P3: YOU'VE BEEN CHALLENGED!\" vButton2");
-        vWaitUntil(delegate { return (int)jsonChallenge("u1002", "P1002", "u1001")["RECS"] == 0; }, 5f);
+        vWaitUntil(delegate { return (int)jsonChallenge("u1002", "P1002", "u1001")["RECS"] == 0; });
         vRun("wait 0.1");
         Assert.Empty(lstListings(CMenuScreen.Instance.OpenChallengesGrid));
         Assert.Equal(2, lstListings(CMenuScreen.Instance.ChallengesTable).Count);

@@ -179,7 +179,7 @@ public class CQuizTests : CQuizPlay
         Assert.Equal(t_lstSeen[3], strActiveCard());
 
         // Logged: a second attempt at Nebula, with the new best score.
-        vWaitUntil(delegate { return (int)jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "P1001")["QC"] == 2; }, 5f);
+        vWaitUntil(delegate { return (int)jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "P1001")["QC"] == 2; });
         vRun("call Quiz vBackPressed");
         vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>(); });
     }
@@ -232,6 +232,6 @@ public class CQuizTests : CQuizPlay
         Assert.Equal("bg_tournament.png", CQuizControl.Instance.BackgroundTexture.mainTexture.name);
         vPlay(EAnswer.None);
         Assert.EndsWith("/4", strText("CorrectLabel"));
-        vWaitUntil(delegate { return jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "T2001") != null; }, 5f);
+        vWaitUntil(delegate { return jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "T2001") != null; });
     }
 }

@@ -124,6 +124,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Requests still on their way finish first, so that none reaches a server after the reset.
+            System.Threading.SpinWait.SpinUntil(delegate { return WWW.m_nPending == 0; }, 10000);
             vDestroyAll();
             m_lstDestroyQueue.Clear();
             m_dictScenes.Clear();

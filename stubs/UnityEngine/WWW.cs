@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -22,6 +23,8 @@ namespace UnityEngine
     public class WWW
     {
         private static readonly HttpClient m_Client = new HttpClient();
+        // Requests still on their way (Engine.Reset lets them finish).
+        internal static int m_nPending;
 
         private volatile bool m_fDone;
         private string m_strError;
@@ -169,6 +172,7 @@ namespace UnityEngine
 
         private void vSend(HttpRequestMessage p_Request)
         {
+            Interlocked.Increment(ref m_nPending);
             Task.Run(async () =>
             {
                 try
@@ -196,6 +200,7 @@ namespace UnityEngine
                     m_strError = t_Exception.Message;
                 }
                 m_fDone = true;
+                Interlocked.Decrement(ref m_nPending);
             });
         }
     }
