@@ -92,21 +92,6 @@ namespace UnityEngine
         {
             get { return new Vector2(0f, 0f); }
         }
-
-        public static Vector2 operator +(Vector2 p_A, Vector2 p_B)
-        {
-            return new Vector2(p_A.x + p_B.x, p_A.y + p_B.y);
-        }
-
-        public static Vector2 operator -(Vector2 p_A, Vector2 p_B)
-        {
-            return new Vector2(p_A.x - p_B.x, p_A.y - p_B.y);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")";
-        }
     }
 
     public struct Vector3
@@ -157,11 +142,6 @@ namespace UnityEngine
             return new Vector3(p_A.x * p_rScale, p_A.y * p_rScale, p_A.z * p_rScale);
         }
 
-        public static Vector3 operator /(Vector3 p_A, float p_rScale)
-        {
-            return new Vector3(p_A.x / p_rScale, p_A.y / p_rScale, p_A.z / p_rScale);
-        }
-
         public static bool operator ==(Vector3 p_A, Vector3 p_B)
         {
             return p_A.x == p_B.x && p_A.y == p_B.y && p_A.z == p_B.z;
@@ -190,11 +170,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return HashCode.Combine(x, y, z);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
         }
     }
 
@@ -233,11 +208,6 @@ namespace UnityEngine
         public static Color white
         {
             get { return new Color(1f, 1f, 1f, 1f); }
-        }
-
-        public override string ToString()
-        {
-            return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
         }
     }
 
