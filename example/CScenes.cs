@@ -20,7 +20,12 @@ public static class CScenes
         Engine.RegisterScene("scn_Account", delegate { BuildScreen("Account", typeof(CAccountScreen)); });
 
         Engine.RegisterResource("Popup/None", delegate { return BuildPopup<CPopup>("Popup"); });
-        Engine.RegisterResource("Popup/One", delegate { return BuildPopup<CPopupOne>("PopupOne"); });
+        Engine.RegisterResource("Popup/One", delegate
+        {
+            GameObject t_Prefab = BuildPopup<CPopupOne>("PopupOne");
+            t_Prefab.GetComponent<CPopupOne>().DefaultButtonText = "OK";
+            return t_Prefab;
+        });
         Engine.RegisterResource("Popup/Two", delegate { return BuildPopup<CPopupTwo>("PopupTwo"); });
         Engine.RegisterResource("Popup/Three", delegate { return BuildPopup<CPopupThree>("PopupThree"); });
         Engine.RegisterResource("Popup/List", BuildPopupList);

@@ -35,6 +35,7 @@ public class CLoginTests : CAppTest
             vLogin(t_astrTry[0], t_astrTry[1]);
             vWaitUntil(delegate { return fExists("+ P1: Error 101"); });
             Assert.Equal("Unknown username or wrong password.", strText("+ P1: Error 101/BodyLabel"));
+            Assert.Equal("OK", strText("+ P1: Error 101/Button1Label"));
             Assert.False(fExists("+ P0: Please Wait"));
             Assert.Null(CNetworkManager.UserInfo);
             vRun("call \"+ P1: Error 101\" vButton1");
