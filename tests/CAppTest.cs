@@ -112,6 +112,6 @@ public abstract class CAppTest : IDisposable
     {
         vToLogin();
         vRun("set LoginUsernameInput " + p_strUser, "set LoginPasswordInput " + p_strPassword, "call Login vLogin");
-        vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>() && CNetworkManager.Products.Count > 0 && CNetworkManager.Leaderboards.Count > 0 && CNetworkManager.Team.Count > 0 && CNetworkManager.TournamentList != null; });
+        vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>() && CNetworkManager.Products.Count > 0 && CNetworkManager.Leaderboards.Count > 0 && Find("TeammateTable").transform.childCount > 0 && CNetworkManager.TournamentList != null; });
     }
 }

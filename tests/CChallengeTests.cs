@@ -164,7 +164,8 @@ public class CChallengeTests : CQuizPlay
         vSelect("SELECT YOUR TARGET", "ivy.okafor", "ivy.okafor");
         CPopupOne t_Popup = popupOpen<CPopupOne>("+ P1: NO QUIZZES");
         vRun("call " + strQuoted(t_Popup) + " vButton1");
-        CNetworkManager.Team.Clear();
+        vRun("call Menu vLogoutPressed");
+        vToMenu("omar.haddad", "haddad-612");
         vRun("call Menu vCreateChallenge");
         popupOpen<CPopupOne>("+ P1: NO TEAMMATES");
         Assert.False(fExists("+ PL: SELECT YOUR TARGET"));

@@ -37,7 +37,7 @@ public class CMenuTests : CAppTest
     {
         vToMenuWithListings();
         vRun("wait 1.1");
-        Assert.Equal(new int[] { 6, 3, 4, 4, 1 }, new int[] { CNetworkManager.Products.Count, CNetworkManager.Challenges.Count, CNetworkManager.QuizResults.Count, CNetworkManager.Leaderboards.Count, CNetworkManager.Team.Count });
+        Assert.Equal(new int[] { 6, 3, 4, 6, 1 }, new int[] { CNetworkManager.Products.Count, CNetworkManager.Challenges.Count, CNetworkManager.QuizResults.Count, CNetworkManager.Leaderboards.Count, CNetworkManager.Team.Count });
         Assert.Equal("Winter Know-It-All Cup", CNetworkManager.Tournament.strName);
         Assert.Equal("420 mara.quill Northgate Electronics 0417 5 1380", string.Join(" ", strText("PointsLabel"), strText("UserNameLabel"), strText("StoreNameLabel"), strText("StoreNumberLabel"), strText("QuizzesTakenLabel"), strText("LifetimePointsLabel")));
         Assert.EndsWith("Months", strText("MembershipLengthLabel"));
@@ -111,8 +111,8 @@ public class CMenuTests : CAppTest
         vRun("call Menu vLeaderboardsPressed");
         Assert.Equal(1f, rAlpha("LeaderboardPanel"));
         Assert.Equal("mara.quill, theo.brandt", strListed("LeaderboardTable"));
-        string[,] t_astrFilters = { { "vShowRegionLeaderboard RegionToggle", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowAreaLeaderboard AreaToggle", "mara.quill, theo.brandt" },
-            { "vShowNationLeaderboard NationToggle", "ivy.okafor, mara.quill, theo.brandt, sam.reyes" }, { "vShowStoreLeaderboard StoreToggle", "mara.quill, theo.brandt" } };
+        string[,] t_astrFilters = { { "vShowRegionLeaderboard RegionToggle", "ivy.okafor, mara.quill, theo.brandt, lena.marsh, sam.reyes" }, { "vShowAreaLeaderboard AreaToggle", "mara.quill, theo.brandt, lena.marsh" },
+            { "vShowNationLeaderboard NationToggle", "ivy.okafor, mara.quill, theo.brandt, lena.marsh, omar.haddad, sam.reyes" }, { "vShowStoreLeaderboard StoreToggle", "mara.quill, theo.brandt" } };
         for (int i = 0; i < t_astrFilters.GetLength(0); i++)
         {
             vRun("call Menu " + t_astrFilters[i, 0]);

@@ -57,7 +57,7 @@ public class CNetworkTests : CAppTest
         Assert.Equal(new List<string>() { "theo.brandt in", "mara.quill out", "theo.brandt done" }, t_lstChallenges);
         Assert.Equal("theo.brandt", Assert.Single(CNetworkManager.Team).strUsername);
         Assert.Equal("u1002", CNetworkManager.TeammateID("theo.brandt"));
-        Assert.Equal(4, CNetworkManager.Leaderboards.Count);
+        Assert.Equal(6, CNetworkManager.Leaderboards.Count);
         Assert.Equal(new List<string>() { "Nebula Office Suite", "Trailblazer Laptop X2", "Echo Wave Headset" }, t_lstTheirs);
 
         // Results per product: attempts and best score; a product never played answers an error.
