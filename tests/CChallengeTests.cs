@@ -48,17 +48,19 @@ public class CChallengeTests : CQuizPlay
         vRun("call " + strQuoted(t_Popup) + " vSelectOption \"" + CHost.strPath(t_Popup.gameObject) + "/OptionTable/" + p_strOption + "\"");
     }
 
-    // The gateway's challenge between the two users over the product.
+    // The gateway's newest challenge between the two users over the product. Asked as theo.brandt (u1002), who
+    // plays in none of these tests: the gateway reads a challenge answer from the player's last request.
     static JsonObject jsonChallenge(string p_strChallenger, string p_strPID, string p_strRecipient)
     {
-        foreach (JsonNode t_Entry in jsonGateway("r=getchallenges&z=" + p_strChallenger))
+        JsonObject t_Newest = null;
+        foreach (JsonNode t_Entry in jsonGateway("r=getchallenges&z=u1002"))
         {
             if ((string)t_Entry["CID"] == p_strChallenger && (string)t_Entry["PID"] == p_strPID && (string)t_Entry["RID"] == p_strRecipient)
             {
-                return t_Entry.AsObject();
+                t_Newest = t_Entry.AsObject();
             }
         }
-        return null;
+        return t_Newest;
     }
 
     void vToChallenges()
@@ -121,7 +123,15 @@ public class CChallengeTests : CQuizPlay
     [Fact]
     public void DecliningFromTheChallengesPanelSendsZeroAndDropsItsListings()
     {
-        vToChallenges();
+        // The quiz played from its listing first is no answer to the challenge.
+        vToMenu();
+        vWaitUntil(delegate { return fExists("Trailblaze"); });
+        vRun("call Trailblaze vBeginPressed");
+        vPlay(EAnswer.Right, CQuestionInfo.EQuestionType.Standard);
+        vWaitUntil(delegate { return (int)jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "P1002")["QC"] == 2; });
+        vRun("call Quiz vBackPressed");
+        vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>() && lstListings(CMenuScreen.Instance.ChallengesTable).Count == 3; });
+        vRun("call Menu vChallengesPressed");
         vRun("click " + strQuoted(lstListings(CMenuScreen.Instance.ChallengesTable)[0]));
         vRun("call \"+ P3: YOU'VE BEEN CHALLENGED!\" vButton2");
         vWaitUntil(delegate { return (int)jsonChallenge("u1002", "P1002", "u1001")["RECS"] == 0; });
@@ -150,10 +160,14 @@ public class CChallengeTests : CQuizPlay
         vToMenu();
         vRun("call Menu vCreateChallenge");
         vSelect("SELECT YOUR TARGET", "theo.brandt", "theo.brandt");
-        vSelect("SELECT A QUIZ", "Echo Wave Headset", "Echo Wave Headset", "Nebula Office Suite", "Trailblazer Laptop X2");
+        vSelect("SELECT A QUIZ", "Nebula Office Suite", "Echo Wave Headset", "Nebula Office Suite", "Trailblazer Laptop X2");
         vWaitUntil(delegate { return fOnScreen<CQuizControl>(); });
-        Assert.Equal("Echo Wave Headset", CGlobals.InterimData.OpenQuiz.strName);
-        vPlayAndWaitSent("u1001", "P1003", "u1002", "CHS");
+        Assert.Equal("Nebula Office Suite", CGlobals.InterimData.OpenQuiz.strName);
+        vPlayAndWaitSent("u1001", "P1001", "u1002", "CHS");
+        // A new one opened beside the one that waits on the same quiz.
+        JsonArray t_Theirs = jsonGateway("r=getchallenges&z=u1002");
+        Assert.Equal(4, t_Theirs.Count);
+        Assert.Equal(-1, (int)t_Theirs[1]["RECS"]);
     }
 
     [Fact]

@@ -21,8 +21,6 @@ public class CGatewayData
         public string m_strRecipientID;
         public int m_nChallengerScore = -1;
         public int m_nRecipientScore = -1;
-        // Number of results logged when the challenge opened; the recipient's answer comes after it.
-        public int m_nOpenedAt;
     }
 
     static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -32,6 +30,8 @@ public class CGatewayData
     List<JsonObject> m_lstTournaments = new List<JsonObject>();
     List<CChallenge> m_lstChallenges = new List<CChallenge>();
     List<JsonObject> m_lstResults = new List<JsonObject>();
+    // Each user's last request: the index of the result it logged, or -1 when it logged none.
+    Dictionary<string, int> m_dictLastLogged = new Dictionary<string, int>();
 
     /// <summary>
     /// Reads the seed; image paths become absolute URLs of p_strBaseURL, and each tournament's
@@ -74,7 +74,6 @@ public class CGatewayData
             t_NewChallenge.m_strRecipientID = (string)t_Challenge["RID"];
             t_NewChallenge.m_nChallengerScore = (t_Challenge["CHS"] != null) ? (int)t_Challenge["CHS"] : -1;
             t_NewChallenge.m_nRecipientScore = (t_Challenge["RECS"] != null) ? (int)t_Challenge["RECS"] : -1;
-            t_NewChallenge.m_nOpenedAt = t_Data.m_lstResults.Count;
             t_Data.m_lstChallenges.Add(t_NewChallenge);
         }
         return t_Data;
@@ -132,6 +131,10 @@ public class CGatewayData
             default:
                 t_Answer = jsonError("100", "Unknown request.");
                 break;
+        }
+        if (t_strRoute != "logquizresults")
+        {
+            m_dictLastLogged[strField(p_dictQuery, "z")] = -1;
         }
         JsonObject t_Root = new JsonObject();
         t_Root["root"] = t_Answer;
@@ -306,47 +309,65 @@ public class CGatewayData
             return jsonError("103", "Bad quiz results: a known UID and a PID are needed.");
         }
         t_Result = t_Result.DeepClone().AsObject();
+        m_dictLastLogged[(string)t_Result["UID"]] = m_lstResults.Count;
         m_lstResults.Add(t_Result);
         return t_Result.DeepClone();
     }
 
     /// <summary>
-    /// The user's score from the latest result for the product logged at or after p_nFrom, or -1.
+    /// The index of the result for the product that the user's last request logged, or -1.
     /// </summary>
-    int nLatestScore(string p_strUID, string p_strPID, int p_nFrom)
+    int nLastLogged(string p_strUID, string p_strPID)
     {
-        for (int i = m_lstResults.Count - 1; i >= p_nFrom; i--)
+        int t_nIndex;
+        if (m_dictLastLogged.TryGetValue(p_strUID, out t_nIndex) && t_nIndex >= 0 && (string)m_lstResults[t_nIndex]["PID"] == p_strPID)
         {
-            JsonObject t_Result = m_lstResults[i];
-            if ((string)t_Result["UID"] == p_strUID && (string)t_Result["PID"] == p_strPID)
-            {
-                return (t_Result["TS"] != null) ? (int)Math.Round((double)t_Result["TS"]) : 0;
-            }
+            return t_nIndex;
         }
         return -1;
     }
 
+    int nScore(int p_nResult)
+    {
+        JsonObject t_Result = m_lstResults[p_nResult];
+        return (t_Result["TS"] != null) ? (int)Math.Round((double)t_Result["TS"]) : 0;
+    }
+
+    /// <summary>
+    /// Accepting logs the recipient's result right before, and closes the open challenge with its score; declining
+    /// logs none, and closes it with 0; creating logs the challenger's result right before, and opens a new one.
+    /// </summary>
     JsonNode jsonSetChallenge(string p_strChallengerID, string p_strPID, string p_strRecipientID)
     {
         if (userFind(p_strChallengerID) == null || userFind(p_strRecipientID) == null || productFind(p_strPID) == null)
         {
             return jsonError("104", "Bad challenge: unknown user or product.");
         }
-        foreach (CChallenge t_Open in m_lstChallenges)
+        int t_nRecipientResult = nLastLogged(p_strRecipientID, p_strPID);
+        int t_nChallengerResult = nLastLogged(p_strChallengerID, p_strPID);
+        CChallenge t_Open = m_lstChallenges.Find(delegate(CChallenge p_Challenge)
         {
-            if (t_Open.m_strChallengerID == p_strChallengerID && t_Open.m_strPID == p_strPID && t_Open.m_strRecipientID == p_strRecipientID && t_Open.m_nRecipientScore < 0)
-            {
-                // Closing: the recipient's answer since it opened, or 0 when declined.
-                t_Open.m_nRecipientScore = Math.Max(0, nLatestScore(p_strRecipientID, p_strPID, t_Open.m_nOpenedAt));
-                return jsonChallengeRecord(t_Open);
-            }
+            return p_Challenge.m_strChallengerID == p_strChallengerID && p_Challenge.m_strPID == p_strPID && p_Challenge.m_strRecipientID == p_strRecipientID && p_Challenge.m_nRecipientScore < 0;
+        });
+        if (t_Open != null && t_nChallengerResult < t_nRecipientResult)
+        {
+            t_Open.m_nRecipientScore = nScore(t_nRecipientResult);
+            return jsonChallengeRecord(t_Open);
+        }
+        if (t_Open != null && t_nChallengerResult < 0)
+        {
+            t_Open.m_nRecipientScore = 0;
+            return jsonChallengeRecord(t_Open);
+        }
+        if (t_nChallengerResult < 0)
+        {
+            return jsonError("104", "Bad challenge: no open challenge to answer and no result to open one with.");
         }
         CChallenge t_Challenge = new CChallenge();
         t_Challenge.m_strChallengerID = p_strChallengerID;
         t_Challenge.m_strPID = p_strPID;
         t_Challenge.m_strRecipientID = p_strRecipientID;
-        t_Challenge.m_nChallengerScore = Math.Max(0, nLatestScore(p_strChallengerID, p_strPID, 0));
-        t_Challenge.m_nOpenedAt = m_lstResults.Count;
+        t_Challenge.m_nChallengerScore = nScore(t_nChallengerResult);
         m_lstChallenges.Add(t_Challenge);
         return jsonChallengeRecord(t_Challenge);
     }
