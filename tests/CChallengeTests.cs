@@ -66,7 +66,13 @@ public class CChallengeTests : CQuizPlay
     void vToChallenges()
     {
         vToMenu();
-        vWaitUntil(delegate { return lstListings(CMenuScreen.Instance.ChallengesTable).Count == 3; });
+        vOpenChallenges();
+    }
+
+    // Opens the challenges panel once the menu is back and lists its three challenges.
+    void vOpenChallenges()
+    {
+        vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>() && lstListings(CMenuScreen.Instance.ChallengesTable).Count == 3; });
         vRun("call Menu vChallengesPressed");
     }
 
@@ -130,8 +136,7 @@ public class CChallengeTests : CQuizPlay
         vPlay(EAnswer.Right, CQuestionInfo.EQuestionType.Standard);
         vWaitUntil(delegate { return (int)jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "P1002")["QC"] == 2; });
         vRun("call Quiz vBackPressed");
-        vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>() && lstListings(CMenuScreen.Instance.ChallengesTable).Count == 3; });
-        vRun("call Menu vChallengesPressed");
+        vOpenChallenges();
         vRun("click " + strQuoted(lstListings(CMenuScreen.Instance.ChallengesTable)[0]));
         vRun("call \"+ P3: YOU'VE BEEN CHALLENGED!\" vButton2");
         vWaitUntil(delegate { return (int)jsonChallenge("u1002", "P1002", "u1001")["RECS"] == 0; });
