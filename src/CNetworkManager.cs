@@ -151,7 +151,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
     /// </summary>
     public static void vLogin(string p_strUsername, string p_strPassword, Callback p_cbSuccess, Callback<string, string> p_cbError)
     {
-        string t_strURL = URL_GP + "?r=signin&login=" + WWW.EscapeURL(p_strUsername) + "&password=" + WWW.EscapeURL(p_strPassword);
+        string t_strBody = "login=" + WWW.EscapeURL(p_strUsername) + "&password=" + WWW.EscapeURL(p_strPassword);
         Callback<WWW> t_cbResponse = delegate(WWW p_WWW)
         {
             JSONObject t_Data = new JSONObject(strStripUnicode(p_WWW.text));
@@ -178,7 +178,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
             p_cbError(t_Data.Get("title", "Login Error"), t_Data.Get("description", p_strError));
             Debug.LogWarning("vLogin() -> Unsuccessful login! " + t_Data);
         };
-        CNetworkManager.SendGet(t_strURL, new Dictionary<string, string>() { { "content-type", "application/json" } }, t_cbResponse, t_cbFailure);
+        CNetworkManager.SendPost(URL_GP + "?r=signin", new Dictionary<string, string>() { { "content-type", "application/x-www-form-urlencoded" } }, t_strBody, t_cbResponse, t_cbFailure);
     }
 
     /// <summary>

@@ -24,6 +24,8 @@ public class CLoginTests : CAppTest
         Assert.Equal("mara.quill", CNetworkManager.UserInfo.strUsername);
         Assert.Equal("mara.quill", PlayerPrefs.GetString("username"));
         Assert.Equal("quill-417", PlayerPrefs.GetString("password"));
+        // Sent in the request's body, so the logged address holds no password.
+        Assert.False(fLogged("quill-417"));
     }
 
     [Fact]

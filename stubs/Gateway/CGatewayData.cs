@@ -111,7 +111,7 @@ public class CGatewayData
         switch (t_strRoute)
         {
             case "signin":
-                t_Answer = jsonSignIn(strField(p_dictQuery, "login"), strField(p_dictQuery, "password"));
+                t_Answer = jsonSignIn(strField(p_dictForm, "login"), strField(p_dictForm, "password"));
                 break;
             case "logquizresults":
                 t_Answer = jsonLogResults(strField(p_dictForm, "quizresults"));
