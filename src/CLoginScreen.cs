@@ -57,12 +57,16 @@ public class CLoginScreen : CBaseComponent
         m_fSaveUsername = UIToggle.current.value;
         SavePasswordWidget.alpha = m_fSaveUsername ? 1f : 0f;
         PlayerPrefs.SetInt("save_username", (m_fSaveUsername ? 0 : 1));
+        if (!m_fSaveUsername)
+            PlayerPrefs.DeleteKey("password");
     }
 
     public void vSavePassword()
     {
         m_fSavePassword = UIToggle.current.value;
         PlayerPrefs.SetInt("save_password", (m_fSavePassword ? 0 : 1));
+        if (!m_fSavePassword)
+            PlayerPrefs.DeleteKey("password");
     }
 
     public void vLogin()

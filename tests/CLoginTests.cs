@@ -71,6 +71,17 @@ public class CLoginTests : CAppTest
         Assert.Equal("", Find("LoginPasswordInput").GetComponent<UIInput>().value);
         Assert.True(Find("SaveUsernameToggle").GetComponent<UIToggle>().value);
         Assert.False(Find("SavePasswordToggle").GetComponent<UIToggle>().value);
+
+        // A kept password is forgotten as soon as either save is turned off.
+        foreach (string t_strToggle in new string[] { "vSavePassword SavePasswordToggle", "vSaveUsername SaveUsernameToggle" })
+        {
+            vRun("load scn_Login", "call Login vSavePassword SavePasswordToggle");
+            vLogin("mara.quill", "quill-417");
+            vWaitForMenu();
+            Assert.Equal("quill-417", PlayerPrefs.GetString("password"));
+            vRun("load scn_Login", "call Login " + t_strToggle);
+            Assert.False(PlayerPrefs.HasKey("password"));
+        }
     }
 
     [Fact]
