@@ -40,17 +40,17 @@ public class CImageQuestion : CBaseQuestion {
             return false;
 
         //pick how many answers we need to show
-        m_nSlotsNeeded = Mathf.Min(1 + p_Question.lstIncorrectAnswers.Count, 4);
+        m_nSlotsNeeded = Mathf.Min(1 + new HashSet<string>(p_Question.lstIncorrectAnswers).Count, 4);
         //pick the correct answer
         string strAnswer = m_Question.lstCorrectAnswers[0];
         //pick the incorrect answers
         List<string> answers = new List<string>(m_nSlotsNeeded - 1);
-        do {
+        while(answers.Count != m_nSlotsNeeded - 1) {
             var answer = CRandomizer.GetRandom<string>(m_Question.lstIncorrectAnswers);
             if(answers.Contains(answer))
                 continue;
             answers.Add(answer);
-        } while(answers.Count != m_nSlotsNeeded - 1);
+        }
 
         //show/hide answers depending on how many we really need
         for(int i = 0; i < AnswerButtons.Count; ++i)

@@ -19,8 +19,8 @@ public class CMultipleQuestion : CBaseQuestion {
             return false;
 
         //pick how many answers we need to show
-        int nCorrect = CRandomizer.nRandomInRange(1, Mathf.Min(p_Question.lstCorrectAnswers.Count, 4));
-        m_nSlotsNeeded = Mathf.Min(nCorrect + p_Question.lstIncorrectAnswers.Count, 4);
+        int nCorrect = CRandomizer.nRandomInRange(1, Mathf.Min(new HashSet<string>(p_Question.lstCorrectAnswers).Count, 4));
+        m_nSlotsNeeded = Mathf.Min(nCorrect + new HashSet<string>(p_Question.lstIncorrectAnswers).Count, 4);
         //pick the correct answers
         List<string> correct = new List<string>(nCorrect);
         while(correct.Count != nCorrect) {

@@ -245,7 +245,11 @@ public class CQuestionInfo
             List<string> Answers = new List<string>();
 
             JSONObject Incorrects = m_JSONObject.Get( "IA", new JSONObject( JSONObject.Type.ARRAY ) );
-            for( int ii = 0; ii < Incorrects.list.Count; ii++ )
+            if( Incorrects.IsString )
+            {
+                Answers.Add( Incorrects.str );
+            }
+            for( int ii = 0; Incorrects.IsArray && ii < Incorrects.list.Count; ii++ )
             {
                 Answers.Add( Incorrects.list[ ii ].str );
             }

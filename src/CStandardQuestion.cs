@@ -36,7 +36,7 @@ public class CStandardQuestion : CBaseQuestion
 		}
 		
 		// Compute total "slots" needed for this question.
-		m_nSlotsNeeded = Mathf.Min( 1 + p_Question.lstIncorrectAnswers.Count, 4 );
+		m_nSlotsNeeded = Mathf.Min( 1 + new HashSet<string>( p_Question.lstIncorrectAnswers ).Count, 4 );
 		
 		// Grab the correct answer.
 		string strAnswer = m_Question.lstCorrectAnswers[ 0 ];
@@ -45,7 +45,7 @@ public class CStandardQuestion : CBaseQuestion
 		List<string> lstIncorrects = new List<string>( m_nSlotsNeeded - 1 );
 		// Keeps drawing until enough distinct incorrect texts are collected; a repeated draw is
 		// thrown away and drawn again.
-		do
+		while( lstIncorrects.Count != m_nSlotsNeeded - 1 )
 		{
 			string strIncorrect = CRandomizer.GetRandom( m_Question.lstIncorrectAnswers );
 			if( lstIncorrects.Contains( strIncorrect ) )
@@ -55,7 +55,6 @@ public class CStandardQuestion : CBaseQuestion
 			
 			lstIncorrects.Add( strIncorrect );
 		}
-		while( lstIncorrects.Count != m_nSlotsNeeded - 1 );
 		
 		// Activate only as many slots as we need.
 		for( int ii = 0; ii < AnswerButtons.Count; ii++ )
