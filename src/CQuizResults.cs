@@ -181,9 +181,9 @@ public class CQuizResults :
     {
         strProduct = p_Product.strName;
 
-        unCompletionYear = p_Product.unReleaseYear;
-        unCompletionMonth = p_Product.unReleaseMonth;
-        unCompletionDay = p_Product.unReleaseDay;
+        unCompletionYear = (uint)DateTime.Now.Year;
+        unCompletionMonth = (uint)DateTime.Now.Month;
+        unCompletionDay = (uint)DateTime.Now.Day;
 
         unTotalQuestions = (uint)p_Quiz.lstQuestions.Count;
         rMaxScore = p_Quiz.unMaxScore;
