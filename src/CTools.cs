@@ -221,6 +221,9 @@ public abstract class CTools
 
     public static void vSort<T>( ref List<T> p_lstList, int t_nMin, int t_nMax ) where T : IComparable
     {
+        if (t_nMax <= t_nMin)
+            return;
+
         int t_nPivot = t_nMin + ((t_nMax - t_nMin) / 2);
         int i = t_nMin;
         int j = t_nMax;
@@ -265,6 +268,9 @@ public abstract class CTools
 
     public static void vSort( ref List<double> p_lstList, int t_nMin, int t_nMax )
     {
+        if (t_nMax <= t_nMin)
+            return;
+
         int t_nPivot = t_nMin + ((t_nMax - t_nMin) / 2);
         int i = t_nMin;
         int j = t_nMax;
