@@ -115,8 +115,8 @@ public class CProductEntry : System.IComparable
         get
         {
             // Check if the days elapsed is within the window.
-            int nDaysElapsed = (int)Mathf.Floor( (float)Mathf.Abs( (float)GetAge.TotalDays ) );
-            return nDaysElapsed < unReleaseWindow;
+            int nDaysElapsed = (int)Mathf.Floor( (float)-GetAge.TotalDays );
+            return nDaysElapsed >= 0 && nDaysElapsed < unReleaseWindow;
         }
     }
     

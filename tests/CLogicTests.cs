@@ -173,6 +173,8 @@ public class CLogicTests : CAppTest
         CTools.vSort(ref t_lstInts);
         Assert.Equal(new List<int>() { -2, -2, 0, 3, 5, 5, 9 }, t_lstInts);
         Assert.Equal(new List<double>() { -1.5, 0.25, 0.25, 7 }, CTools.lstSort(new List<double>() { 0.25, 7, -1.5, 0.25 }));
+        Assert.Empty(CTools.lstSort(new List<int>()));
+        Assert.Empty(CTools.lstSort(new List<double>()));
 
         List<int> t_lstShuffled = CTools.lstUnsort(t_lstInts);
         Assert.Equal(t_lstInts, CTools.lstSort(t_lstShuffled));
@@ -182,6 +184,17 @@ public class CLogicTests : CAppTest
         Assert.Equal(new List<string>() { "b", "a" }, t_lstPair);
         Assert.Single(CTools.lstUnsort(new List<int>() { 1 }));
         Assert.True(Task.Run(delegate { return CTools.lstUnsort(new List<int>()); }).Wait(2000), "shuffling an empty list hangs");
+    }
+
+    [Fact]
+    public void ProductIsAvailableFromItsReleaseDateThroughItsWindow()
+    {
+        foreach (int t_nDays in new int[] { -9, -3, 0, 3 })
+        {
+            DateTime t_dtRelease = DateTime.Now.AddDays(t_nDays);
+            CProductEntry t_Product = new CProductEntry("{\"RDY\":" + t_dtRelease.Year + ",\"RDM\":" + t_dtRelease.Month + ",\"RDD\":" + t_dtRelease.Day + ",\"RW\":7}");
+            Assert.Equal(t_nDays == -3 || t_nDays == 0, t_Product.fAvailable);
+        }
     }
 
     [Fact]
