@@ -158,7 +158,7 @@ public class CMenuScreen : CBaseComponent {
       TournamentTimeLabel.text = CNetworkManager.Tournament.strRemainingTime;
       TournamentImage.mainTexture = CNetworkManager.Tournament.IconImage;
     }
-    else if (CNetworkManager.Tournament != null) {
+    else if (CNetworkManager.Tournament != null && TournamentWidget.gameObject.activeSelf) {
       TournamentWidget.height = 0;
       TournamentWidget.gameObject.SetActive(false);
       TournamentButton.gameObject.SetActive(false);
