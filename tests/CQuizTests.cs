@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -124,13 +125,19 @@ public abstract class CQuizPlay : CAppTest
 
 public class CQuizTests : CQuizPlay
 {
-    [Fact]
-    public void QuizOfEveryTypeShowsCardsAndTotalsAndLogsItsResults()
+    // Logs in and opens the Nebula Office Suite quiz from its listing.
+    void vBeginNebula()
     {
         vToMenu();
         vWaitUntil(delegate { return fExists("Nebula Off"); });
         vRun("call \"Nebula Off\" vBeginPressed");
         vWaitUntil(delegate { return fOnScreen<CQuizControl>() && !fOnScreen<SMTransition>(); });
+    }
+
+    [Fact]
+    public void QuizOfEveryTypeShowsCardsAndTotalsAndLogsItsResults()
+    {
+        vBeginNebula();
         Assert.Equal("bg_software.png", CQuizControl.Instance.BackgroundTexture.mainTexture.name);
         CQuizEntry t_Quiz = CGlobals.InterimData.OpenQuiz;
 
@@ -178,10 +185,42 @@ public class CQuizTests : CQuizPlay
         vRun("swipe \"" + strActiveCard() + "\" 100");
         Assert.Equal(t_lstSeen[3], strActiveCard());
 
+        // Completed today.
+        CQuizResults t_Results = CGlobals.InterimData.QuizResults;
+        Assert.Equal(System.DateTime.Now.Date, new System.DateTime((int)t_Results.unCompletionYear, (int)t_Results.unCompletionMonth, (int)t_Results.unCompletionDay));
+
         // Logged: a second attempt at Nebula, with the new best score.
         vWaitUntil(delegate { return (int)jsonFind(jsonGateway("r=getquizresults&z=u1001"), "PID", "P1001")["QC"] == 2; });
         vRun("call Quiz vBackPressed");
         vWaitUntil(delegate { return fOnScreen<CMenuScreen>() && !fOnScreen<SMTransition>(); });
+    }
+
+    [Fact]
+    public void RepeatedSingleTextOrNoIncorrectAnswersShowEachDistinctAnswerOnce()
+    {
+        vBeginNebula();
+        CQuizControl t_Quiz = CQuizControl.Instance;
+        string[,] t_astrCases = { { "[\"b\",\"b\"]", "a b" }, { "\"b\"", "a b" }, { "[]", "a" } };
+        foreach (CBaseQuestion t_Prefab in new CBaseQuestion[] { t_Quiz.StandardPrefab, t_Quiz.ImagePrefab, t_Quiz.MultiplePrefab })
+        {
+            for (int i = 0; i < t_astrCases.GetLength(0); i++)
+            {
+                string t_strType = (t_Prefab == t_Quiz.StandardPrefab) ? "Standard" : (t_Prefab == t_Quiz.ImagePrefab) ? "Recognize" : "Multiple";
+                CQuestionInfo t_Info = new CQuestionInfo("{\"T\":\"" + t_strType + "\",\"Q\":\"q\",\"CA\":[\"a\",\"a\"],\"IA\":" + t_astrCases[i, 0] + "}");
+                CBaseQuestion t_Question = NGUITools.AddChild(t_Quiz.gameObject, t_Prefab._gameobject).GetComponent<CBaseQuestion>();
+                Assert.True(Task.Run(delegate { return t_Question.fLoadData(t_Info, 0); }).Wait(5000), t_strType + " " + t_astrCases[i, 0] + " hangs");
+                var t_lstShown = new List<string>();
+                for (int j = 0; j < t_Question.AnswerButtons.Count; j++)
+                {
+                    if (t_Question.AnswerButtons[j].gameObject.activeSelf)
+                    {
+                        t_lstShown.Add(t_Question.AnswerLabels[j].text);
+                    }
+                }
+                t_lstShown.Sort();
+                Assert.Equal(t_astrCases[i, 1], string.Join(" ", t_lstShown));
+            }
+        }
     }
 
     [Fact]
