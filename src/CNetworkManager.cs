@@ -92,7 +92,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
     /// <summary>
     /// Returns whether or not the current user is currently logged in.
     /// </summary>
-    public static bool fLoggedIn { get { return (UserInfo != null); } }
+    public static bool fLoggedIn { get { return (UserInfo != null && !string.IsNullOrEmpty(Token)); } }
     #endregion
 
     //
@@ -777,7 +777,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
         // Gather the filename and extension from the URL, using path parameters.
         char[] DELIMITER_CHARACTERS = { '\\', '/' };
         string[] t_strPathNodes = p_strURL.Split(DELIMITER_CHARACTERS, StringSplitOptions.RemoveEmptyEntries);
-        string t_strFilename = t_strPathNodes[t_strPathNodes.Length - 1];
+        string t_strFilename = strStripFolder(t_strPathNodes[t_strPathNodes.Length - 1]);
 
         _Instance.StartCoroutine(coGetLocalFile(t_strFilename, p_strFolder, delegate(WWW p_www)
         {
@@ -843,6 +843,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
             else
             {
                 if (string.IsNullOrEmpty(p_www.error)) { p_cbImage(p_www.texture); }
+                else if (p_cbError != null) { p_cbError(p_www.error); }
             }
         }, p_rMaxAgeDays));
     }

@@ -16,6 +16,7 @@ public class URLGet : Nullable
     private bool m_fForceQuit;
     private string m_strURL = string.Empty;
     private Dictionary<string, string> m_Header = new Dictionary<string, string>();
+    private float m_rTimeout = 5f;
     private float m_rTimer = 5f;
 
     public WWW WebRequest { get; private set; }
@@ -35,6 +36,7 @@ public class URLGet : Nullable
             m_cbResultWWW = p_cbResult,
             m_cbError = p_cbError,
             m_rTimer = p_rTimeout,
+            m_rTimeout = p_rTimeout,
             m_Sender = p_Sender
         };
 
@@ -56,6 +58,7 @@ public class URLGet : Nullable
             m_cbResultWWW = p_cbResult,
             m_cbError = p_cbError,
             m_rTimer = p_rTimeout,
+            m_rTimeout = p_rTimeout,
             m_Sender = p_Sender
         };
 
@@ -94,6 +97,7 @@ public class URLGet : Nullable
 
     private IEnumerator coSend()
     {
+        m_rTimer = m_rTimeout;
         WebRequest = null;
         m_fDone = false;
         m_fErrored = false;

@@ -104,6 +104,7 @@ public class URLPost : Nullable
 
     private IEnumerator coSend()
     {
+        m_rTimer = m_rTimeout;
         m_WebRequest = null;
         m_fDone = false;
         m_fErrored = false;
