@@ -25,9 +25,9 @@ public class CUserInfo :
 
                 return Years + ((Years > 1) ? " Years" : " Year");
             }
-            else if (TimeSince.TotalDays > 29.60416603088379f)
+            else if (TimeSince.TotalDays > 30.4375f)
             {
-                int Months = Mathf.RoundToInt((float)TimeSince.TotalDays / 29.60416603088379f);
+                int Months = Mathf.RoundToInt((float)TimeSince.TotalDays / 30.4375f);
 
                 return Months + ((Months > 1) ? " Months" : " Month");
             }
