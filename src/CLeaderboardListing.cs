@@ -21,7 +21,7 @@ public class CLeaderboardListing : CBaseComponent
         StoreLabel.text = Entry.strStoreName + " " + Entry.strStoreNumber;
         LocationLabel.text = Entry.strCity + ", " + Entry.strState;
 
-        name = (1000000 - Entry.unLifetimePoints).ToString("D10") + "_" + Entry.strUsername;
+        name = (uint.MaxValue - Entry.unLifetimePoints).ToString("D10") + "_" + Entry.strUsername;
 
         _gameobject.SetActive(true);
     }

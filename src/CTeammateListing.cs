@@ -25,7 +25,7 @@ public class CTeammateListing : CBaseComponent
 		QuizzesLabel.text = Entry.unQuizCount.ToString();
 		JoinedLabel.text = Entry.strJoined;
 		
-		name = (1000000-Entry.unLifetimePoints).ToString("D10") + "_" + Entry.strUsername;
+		name = (uint.MaxValue-Entry.unLifetimePoints).ToString("D10") + "_" + Entry.strUsername;
 		
 		_gameobject.SetActive(true);
 	}

@@ -99,7 +99,7 @@ public class CMenuTests : CAppTest
         vRun("call Menu vTeamPressed");
         Assert.Equal(1f, rAlpha("TeamPanel"));
         Assert.Equal("mara.quill, theo.brandt", strListed("TeammateTable"));
-        Assert.Equal("990 3", strText("UIRoot/Menu/TeammateTable/0000999010_theo.brandt/ScoreLabel") + " " + strText("UIRoot/Menu/TeammateTable/0000999010_theo.brandt/QuizzesLabel"));
+        Assert.Equal("990 3", strText("UIRoot/Menu/TeammateTable/4294966305_theo.brandt/ScoreLabel") + " " + strText("UIRoot/Menu/TeammateTable/4294966305_theo.brandt/QuizzesLabel"));
         vRun("call Menu vCloseTeam", "wait 1.5");
         Assert.Equal(0f, rAlpha("TeamPanel"));
     }
