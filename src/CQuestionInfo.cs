@@ -265,8 +265,8 @@ public class CQuestionInfo
 			Dictionary<string, int> Answers = new Dictionary<string, int>();
 
             JSONObject Sorts = m_JSONObject.Get( "SA", new JSONObject( JSONObject.Type.ARRAY ) );
-            // Skips non-objects, a negative or missing "I", and an empty "A". A repeated "A" text
-            // makes Dictionary.Add throw.
+            // Skips non-objects, a negative or missing "I", an empty "A", and an "A" text already
+            // kept.
             for( int ii = 0; ii < Sorts.list.Count; ii++ )
             {
                 JSONObject jsonSort = Sorts.list[ ii ];
@@ -283,7 +283,7 @@ public class CQuestionInfo
 
                     // Grab the answer.
                     string strAnswer = jsonSort.Get( "A", string.Empty );
-                    if( string.IsNullOrEmpty( strAnswer ) )
+                    if( string.IsNullOrEmpty( strAnswer ) || Answers.ContainsKey( strAnswer ) )
                     {
                         continue;
                     }

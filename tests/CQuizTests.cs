@@ -221,6 +221,9 @@ public class CQuizTests : CQuizPlay
                 Assert.Equal(t_astrCases[i, 1], string.Join(" ", t_lstShown));
             }
         }
+        // A sort question keeps the first of a repeated text.
+        CQuestionInfo t_Sort = new CQuestionInfo("{\"T\":\"Sort\",\"Q\":\"q\",\"SA\":[{\"I\":0,\"A\":\"x\"},{\"I\":1,\"A\":\"x\"},{\"I\":2,\"A\":\"y\"}]}");
+        Assert.Equal("[x, 0] [y, 2]", string.Join(" ", t_Sort.dictSortAnswers));
     }
 
     [Fact]
