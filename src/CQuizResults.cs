@@ -181,9 +181,10 @@ public class CQuizResults :
     {
         strProduct = p_Product.strName;
 
-        unCompletionYear = (uint)DateTime.Now.Year;
-        unCompletionMonth = (uint)DateTime.Now.Month;
-        unCompletionDay = (uint)DateTime.Now.Day;
+        DateTime t_dtNow = DateTime.Now;
+        unCompletionYear = (uint)t_dtNow.Year;
+        unCompletionMonth = (uint)t_dtNow.Month;
+        unCompletionDay = (uint)t_dtNow.Day;
 
         unTotalQuestions = (uint)p_Quiz.lstQuestions.Count;
         rMaxScore = p_Quiz.unMaxScore;
