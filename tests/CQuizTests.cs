@@ -203,9 +203,9 @@ public class CQuizTests : CQuizPlay
         string[,] t_astrCases = { { "[\"b\",\"b\"]", "a b" }, { "\"b\"", "a b" }, { "[]", "a" } };
         foreach (CBaseQuestion t_Prefab in new CBaseQuestion[] { t_Quiz.StandardPrefab, t_Quiz.ImagePrefab, t_Quiz.MultiplePrefab })
         {
+            string t_strType = (t_Prefab == t_Quiz.StandardPrefab) ? "Standard" : (t_Prefab == t_Quiz.ImagePrefab) ? "Recognize" : "Multiple";
             for (int i = 0; i < t_astrCases.GetLength(0); i++)
             {
-                string t_strType = (t_Prefab == t_Quiz.StandardPrefab) ? "Standard" : (t_Prefab == t_Quiz.ImagePrefab) ? "Recognize" : "Multiple";
                 CQuestionInfo t_Info = new CQuestionInfo("{\"T\":\"" + t_strType + "\",\"Q\":\"q\",\"CA\":[\"a\",\"a\"],\"IA\":" + t_astrCases[i, 0] + "}");
                 CBaseQuestion t_Question = NGUITools.AddChild(t_Quiz.gameObject, t_Prefab._gameobject).GetComponent<CBaseQuestion>();
                 Assert.True(Task.Run(delegate { return t_Question.fLoadData(t_Info, 0); }).Wait(5000), t_strType + " " + t_astrCases[i, 0] + " hangs");
