@@ -75,7 +75,7 @@ public class CMenuScreen : CBaseComponent {
   private Dictionary<CTeammateListing, GameObject> m_dictTeammateButtons = new Dictionary<CTeammateListing, GameObject>();
   private Dictionary<CLeaderboardListing, GameObject> m_dictLeaderboardButtons = new Dictionary<CLeaderboardListing, GameObject>();
   // new software hardware peripherals service entertainment legacy all
-  private int[] m_aCounts = new int[8];
+  private int[] m_aCounts = new int[(int)ECategory.Max];
 
   public UIPanel TeamPanel;
   public TweenPosition TeamPanelTween;

@@ -36,8 +36,8 @@ public class CProductEntry : System.IComparable
         // Handle legacy quiz products.
         string strCategory = m_JSONObject.Get( "CAT", string.Empty );
         bool fMarketingCategory = false;
-        // Looks for the names of ECategory values 1 through 6 as substrings of "CAT".
-        for( int ii = 1; ii <= 6; ii++ )
+        // Looks for the names of ECategory values Software through Legacy as substrings of "CAT".
+        for( int ii = (int)CMenuScreen.ECategory.Software; ii <= (int)CMenuScreen.ECategory.Legacy; ii++ )
         {
             if( strCategory.Contains( ((CMenuScreen.ECategory)ii).ToString()  ) )
             {
