@@ -27,10 +27,10 @@ public class CChallengeQuizListing : CBaseComponent
         }
 
         // fake name sort for Outgoing
-        string _strNameKey = string.Empty;
+        string t_strNameKey = string.Empty;
         if (Challenge.fCompleted)
         {
-            _strNameKey = "2 ";
+            t_strNameKey = "2 ";
 
             fAvailable = false;
 
@@ -47,16 +47,16 @@ public class CChallengeQuizListing : CBaseComponent
         }
         else if (Challenge.fIncoming)
         {
-            _strNameKey = "0 ";
+            t_strNameKey = "0 ";
             fAvailable = true;
         }
         else
         {
-            _strNameKey = "1 ";
+            t_strNameKey = "1 ";
             fAvailable = false;
         }
 
-        _gameobject.name = _strNameKey 
+        _gameobject.name = t_strNameKey 
             + Mathf.RoundToInt(Mathf.Abs(
                 (float) Challenge.GetAge.TotalSeconds)).ToString().PadLeft(15, '0');
     }

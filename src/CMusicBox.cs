@@ -68,12 +68,12 @@ public class CMusicBox : SingletonComponent<CMusicBox>
 
     private IEnumerator DoMusic()
     {
-        int m_nCurrentSong = CRandomizer.nRandomInRange(0, Tracks.Count - 1);
+        int t_nCurrentSong = CRandomizer.nRandomInRange(0, Tracks.Count - 1);
 
         while (true)
         {
             // Load currentSong
-            _audio.clip = Tracks[m_nCurrentSong];
+            _audio.clip = Tracks[t_nCurrentSong];
             _audio.Play();
 
             if (Fade)
@@ -113,17 +113,17 @@ public class CMusicBox : SingletonComponent<CMusicBox>
             if (Shuffle)
             {
                 // Select a new random song
-                m_nCurrentSong = CRandomizer.nRandomInRange(0, Tracks.Count - 1);
+                t_nCurrentSong = CRandomizer.nRandomInRange(0, Tracks.Count - 1);
             }
             else
             {
                 // Increase counter
-                m_nCurrentSong++;
+                t_nCurrentSong++;
 
                 // Reached end of list, start at 0, again\
-                if (m_nCurrentSong >= Tracks.Count)
+                if (t_nCurrentSong >= Tracks.Count)
                 {
-                    m_nCurrentSong = 0;
+                    t_nCurrentSong = 0;
                 }
             }
 
@@ -170,7 +170,7 @@ public class CMusicBox : SingletonComponent<CMusicBox>
     }
 
     // Smoothly increase or decrease the volume
-    private IEnumerator FadeVolume(float m_rTargetVol)
+    private IEnumerator FadeVolume(float p_rTargetVol)
     {
         float t_rDone = 0;
 
@@ -178,12 +178,12 @@ public class CMusicBox : SingletonComponent<CMusicBox>
         {
             t_rDone += (1f / FadeTime) * Time.deltaTime;
 
-            _audio.volume = Mathf.Lerp(m_rCurVolume, m_rTargetVol, t_rDone);
+            _audio.volume = Mathf.Lerp(m_rCurVolume, p_rTargetVol, t_rDone);
 
             yield return null;
         } while (t_rDone < 1f);
 
-        _audio.volume = m_rCurVolume = m_rTargetVol;
+        _audio.volume = m_rCurVolume = p_rTargetVol;
     }
 
     #endregion Methods

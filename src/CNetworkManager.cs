@@ -554,10 +554,10 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
                     {
                         if (QuizResults[i].Key.strProduct == p_Results.strProduct)
                         {
-                            int t_unMaxAttempts = (t_Product != null) ? (int)t_Product.unMaxAttempts : 3;
+                            int t_nMaxAttempts = (t_Product != null) ? (int)t_Product.unMaxAttempts : 3;
 
                             // Can't have this result if no further attempts are allowed.
-                            if (QuizResults[i].Value < t_unMaxAttempts)
+                            if (QuizResults[i].Value < t_nMaxAttempts)
                             {
                                 t_fLog = true;
 
@@ -588,10 +588,10 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
                     {
                         if (QuizResults[i].Key.strProduct == p_Results.strProduct)
                         {
-                            int t_unMaxAttempts = (t_Tournament != null) ? (int)t_Tournament.unMaxAttempts : 3;
+                            int t_nMaxAttempts = (t_Tournament != null) ? (int)t_Tournament.unMaxAttempts : 3;
 
                             // Can't have this result if no further attempts are allowed.
-                            if (QuizResults[i].Value < t_unMaxAttempts)
+                            if (QuizResults[i].Value < t_nMaxAttempts)
                             {
                                 t_fLog = true;
 

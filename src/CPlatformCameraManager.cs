@@ -18,8 +18,8 @@ public class CPlatformCameraManager : CBaseComponent
 		// f(x) = mx + b
 		int t_nWidth = Screen.width;
 		int t_nHeight = Screen.height;
-		float t_aspect = (float)t_nWidth/(float)t_nHeight;
-		float t_rFOV = Slope*t_aspect+Intercept;
+		float t_rAspect = (float)t_nWidth/(float)t_nHeight;
+		float t_rFOV = Slope*t_rAspect+Intercept;
 		_camera.fieldOfView = t_rFOV;
 	}
 }

@@ -6,7 +6,7 @@ using System.Text;
 public abstract class CTools
 {
     private static string m_strPrevScene = string.Empty;
-    private static int m_unEOLNumber = 9000;
+    private static int m_nEOLNumber = 9000;
 
     public static string PrevScene
     {
@@ -30,7 +30,7 @@ public abstract class CTools
     {
         get
         {
-            return ++m_unEOLNumber;
+            return ++m_nEOLNumber;
         }
     }
 
@@ -219,14 +219,14 @@ public abstract class CTools
         vSort<T>( ref p_lstList, 0, p_lstList.Count - 1 );
     }
 
-    public static void vSort<T>( ref List<T> p_lstList, int t_nMin, int t_nMax ) where T : IComparable
+    public static void vSort<T>( ref List<T> p_lstList, int p_nMin, int p_nMax ) where T : IComparable
     {
-        if (t_nMax <= t_nMin)
+        if (p_nMax <= p_nMin)
             return;
 
-        int t_nPivot = t_nMin + ((t_nMax - t_nMin) / 2);
-        int i = t_nMin;
-        int j = t_nMax;
+        int t_nPivot = p_nMin + ((p_nMax - p_nMin) / 2);
+        int i = p_nMin;
+        int j = p_nMax;
 
         T t_Pivot = p_lstList[t_nPivot];
 
@@ -248,14 +248,14 @@ public abstract class CTools
             }
         }
 
-        if (t_nMin < j)
-            vSort<T>( ref p_lstList, t_nMin, j );
-        if (i < t_nMax)
-            vSort<T>( ref p_lstList, i, t_nMax );
+        if (p_nMin < j)
+            vSort<T>( ref p_lstList, p_nMin, j );
+        if (i < p_nMax)
+            vSort<T>( ref p_lstList, i, p_nMax );
     }
 
     public static readonly UTF8Encoding m_EncodingUTF8 = new UTF8Encoding();
-    public static readonly UnicodeEncoding m_EncodingUTC16 = new UnicodeEncoding();
+    public static readonly UnicodeEncoding m_EncodingUTF16 = new UnicodeEncoding();
 
     public static List<double> lstSort( List<double> p_lstList )
     {
@@ -266,14 +266,14 @@ public abstract class CTools
         return Result;
     }
 
-    public static void vSort( ref List<double> p_lstList, int t_nMin, int t_nMax )
+    public static void vSort( ref List<double> p_lstList, int p_nMin, int p_nMax )
     {
-        if (t_nMax <= t_nMin)
+        if (p_nMax <= p_nMin)
             return;
 
-        int t_nPivot = t_nMin + ((t_nMax - t_nMin) / 2);
-        int i = t_nMin;
-        int j = t_nMax;
+        int t_nPivot = p_nMin + ((p_nMax - p_nMin) / 2);
+        int i = p_nMin;
+        int j = p_nMax;
 
         double t_Pivot = p_lstList[t_nPivot];
 
@@ -293,10 +293,10 @@ public abstract class CTools
             }
         }
 
-        if (t_nMin < j)
-            vSort( ref p_lstList, t_nMin, j );
-        if (i < t_nMax)
-            vSort( ref p_lstList, i, t_nMax );
+        if (p_nMin < j)
+            vSort( ref p_lstList, p_nMin, j );
+        if (i < p_nMax)
+            vSort( ref p_lstList, i, p_nMax );
     }
 
     public static List<T> lstUnsort<T>( List<T> p_lstList, uint p_unShuffles = 50 )
@@ -313,20 +313,20 @@ public abstract class CTools
         vUnsort( ref p_lstList, 0, p_lstList.Count - 1, p_unShuffles );
     }
 
-    public static void vUnsort<T>( ref List<T> p_lstList, int t_nMin, int t_nMax, uint p_unShuffles = 50 )
+    public static void vUnsort<T>( ref List<T> p_lstList, int p_nMin, int p_nMax, uint p_unShuffles = 50 )
     {
-        if (t_nMin >= t_nMax)
+        if (p_nMin >= p_nMax)
             return;
 
         for (uint i = 0; i < p_unShuffles; ++i)
         {
-            int t_nIndex = CRandomizer.nRandomInRange( t_nMin, t_nMax );
+            int t_nIndex = CRandomizer.nRandomInRange( p_nMin, p_nMax );
 
             int t_nIndex2 = 0;
 
             do
             {
-                t_nIndex2 = CRandomizer.nRandomInRange( t_nMin, t_nMax );
+                t_nIndex2 = CRandomizer.nRandomInRange( p_nMin, p_nMax );
             } while (t_nIndex2 == t_nIndex);
 
             T t_dummy = p_lstList[t_nIndex];
