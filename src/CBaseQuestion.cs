@@ -109,7 +109,7 @@ public abstract class CBaseQuestion : CBaseComponent {
             EntryTween.PlayForward();
             CQuizControl.Instance.vPlayAnim(EQuizWrapperAnim.ToAnswer);
             CQuizControl.Instance.vSetAnsweringTimer(m_Question.unAnswerTime);
-            CQuizControl.Instance.vSetQuestionScore(unMaxScore());
+            CQuizControl.Instance.vSetQuestionScore(rMaxScore());
             break;
         case EQuestionState.Answering:
             CQuizControl.Instance.vStartAnsweringTimer(m_Question.unAnswerTime);
@@ -135,7 +135,7 @@ public abstract class CBaseQuestion : CBaseComponent {
         _gameobject.SetActive(State != EQuestionState.Inactive);
     }
 
-    protected virtual float unMaxScore() {
+    protected virtual float rMaxScore() {
         float score = m_Question.rPointWeight / CGlobals.InterimData.OpenQuiz.rTotalWeight;
         score = score * (float)CGlobals.InterimData.OpenQuiz.unMaxScore;
         return Mathf.Round(Mathf.Clamp(score, 0, float.MaxValue));

@@ -60,11 +60,11 @@ public class CTournamentEntry : CProductEntry
         get
         {
             // Grab the current date and the releases start date.
-            DateTime UtcNow = DateTime.Now;
+            DateTime Now = DateTime.Now;
             DateTime Start = new DateTime( (int)unReleaseYear, (int)unReleaseMonth, (int)unReleaseDay );
             
             // Grab the days elapsed between now and the start date.
-            TimeSpan Elapsed = UtcNow - Start;
+            TimeSpan Elapsed = Now - Start;
             
             // Check if the date is within the window.
             return ( Elapsed.TotalDays < unReleaseWindow  && Elapsed.TotalHours > 0 );

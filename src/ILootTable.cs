@@ -236,10 +236,10 @@ public class CLTTable : CLTObject, ILTTable
 				//Next iteration.
 			}
 			
-			ResultEventArgs t_RsultEventArgs = new ResultEventArgs(t_lstResult);
+			ResultEventArgs t_ResultEventArgs = new ResultEventArgs(t_lstResult);
 			foreach(ILTObject t_obj in t_lstResult)
 			{
-				t_obj.vOnPostResultEval(t_RsultEventArgs);
+				t_obj.vOnPostResultEval(t_ResultEventArgs);
 			}
 			
 			return t_lstResult;
