@@ -25,10 +25,10 @@ public abstract class CBaseQuestion : CBaseComponent {
     public EQuestionState State { get; protected set; }
     //[duration]
     public float rAskTime {
-        get { return (float)m_Question.unQuestionTime; }
+        get { return m_Question.unQuestionTime; }
     }
     public float rAnswerTime {
-        get { return (float)m_Question.unAnswerTime; }
+        get { return m_Question.unAnswerTime; }
     }
 
     public CQuestionInfo Question {
@@ -137,7 +137,7 @@ public abstract class CBaseQuestion : CBaseComponent {
 
     protected virtual float rMaxScore() {
         float score = m_Question.rPointWeight / CGlobals.InterimData.OpenQuiz.rTotalWeight;
-        score = score * (float)CGlobals.InterimData.OpenQuiz.unMaxScore;
+        score = score * CGlobals.InterimData.OpenQuiz.unMaxScore;
         return Mathf.Round(Mathf.Clamp(score, 0, float.MaxValue));
     }
 

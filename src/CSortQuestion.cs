@@ -142,20 +142,20 @@ public class CSortQuestion : CBaseQuestion {
     protected override float rCalcScore(bool p_fCorrect) {
         if(p_fCorrect) {
             float mult = 1;
-            float rOneThird = m_Question.unAnswerTime * 0.5f;
-            float rTwoThirds = rOneThird * 0.66f;
-            float rThreeThirds = rOneThird * 0.33f;
-            if(CQuizControl.Timer > rOneThird)
+            float rHalfTime = m_Question.unAnswerTime * 0.5f;
+            float rThreeQuarterTime = rHalfTime * 0.66f;
+            float rQuarterTime = rHalfTime * 0.33f;
+            if(CQuizControl.Timer > rHalfTime)
                 mult = 1.0f;
-            else if(CQuizControl.Timer > rTwoThirds)
+            else if(CQuizControl.Timer > rThreeQuarterTime)
                 mult = 0.75f;
-            else if(CQuizControl.Timer > rThreeThirds)
+            else if(CQuizControl.Timer > rQuarterTime)
                 mult = 0.5f;
             else
                 mult = 0.25f;
 
             float score = m_Question.rPointWeight / CGlobals.InterimData.OpenQuiz.rTotalWeight;
-            score = score * (float)CGlobals.InterimData.OpenQuiz.unMaxScore;
+            score = score * CGlobals.InterimData.OpenQuiz.unMaxScore;
             return score * mult;
         }
         return 0;
