@@ -14,7 +14,6 @@ public class CAccountScreen : CBaseComponent
 
     void Start()
     {
-        CUserInfo t_UserInfo = CNetworkManager.UserInfo;
     }
 
     public void vBack()

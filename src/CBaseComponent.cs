@@ -244,7 +244,7 @@ public abstract class CBaseComponent : MonoBehaviour
 		while(t_current != null)
 		{
 			T t_component = t_current.GetComponent<T>();
-			if((bool)t_component)
+			if(t_component)
 			{
 				return t_component;
 			}
@@ -261,7 +261,7 @@ public abstract class CBaseComponent : MonoBehaviour
 		while(t_current != null)
 		{
 			T t_component = t_current.GetComponent<T>();
-			if((bool)t_component)
+			if(t_component)
 			{
 				t_lstFoundComponents.Add(t_component);
 			}

@@ -27,7 +27,7 @@ public class CGlobals : SingletonComponent<CGlobals>
         set
         {
             m_rMusicVolume = Mathf.Clamp01(value);
-            SingletonComponent<CMusicBox>.Instance.Volume = m_rMusicVolume;
+            CMusicBox.Instance.Volume = m_rMusicVolume;
         }
     }
 

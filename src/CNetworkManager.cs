@@ -761,7 +761,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
     /// <param name="p_cbError">Callbacked when data cannot be received.</param>
     public static void vDownloadDataFromURL(string p_strURL, Callback<WWW> p_cbSuccess, Callback<string> p_cbError)
     {
-        URLGet.Make(_Instance, p_strURL, new Dictionary<string, string>(), new Callback<WWW>(p_cbSuccess), new Callback<string>(p_cbError), true, 30f);
+        URLGet.Make(_Instance, p_strURL, new Dictionary<string, string>(), p_cbSuccess, p_cbError, true, 30f);
     }
 
     /// <summary>
@@ -795,7 +795,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
 
                     // Finally callback with the data.
                     p_cbData(p_Request);
-                }, new Callback<string>(p_cbError), true, 30f);
+                }, p_cbError, true, 30f);
             }
             else { p_cbData(p_www); }
         }, p_rMaxAgeDays));
@@ -872,8 +872,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
             else
             {
                 // Fix up the URL for various platforms.
-                if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer) { t_strFullPath = ("file://" + t_strFullPath); }
-                else { t_strFullPath = ("file://" + t_strFullPath); }
+                t_strFullPath = ("file://" + t_strFullPath);
 
                 WWW t_FileLoader = new WWW(t_strFullPath);
                 yield return t_FileLoader;

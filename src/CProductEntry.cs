@@ -179,7 +179,7 @@ public class CProductEntry : System.IComparable
         get
         {
             // "[R]" in the stored description marks a line break.
-            return m_JSONObject.Get( "PD", string.Empty ).Replace( "[R]", '\n'.ToString() );
+            return m_JSONObject.Get( "PD", string.Empty ).Replace( "[R]", "\n" );
         }
     }
 

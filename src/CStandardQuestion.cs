@@ -81,7 +81,7 @@ public class CStandardQuestion : CBaseQuestion
 			m_aCorrect[ ii ] = lstAnswerOrder[ ii ] == strAnswer;
 			
 			// Assign an answer callback to the button.
-			EventDelegate.Set( AnswerButtons[ ii ].onChange, new EventDelegate.Callback( vAnswerClicked ) );
+			EventDelegate.Set( AnswerButtons[ ii ].onChange, vAnswerClicked );
 		}
 		
 		// Loaded with no errors.

@@ -1,35 +1,14 @@
-// Stand-in for UnityEngine.Application and RuntimePlatform (plain, for running the app on .NET).
+// Stand-in for UnityEngine.Application (plain, for running the app on .NET).
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        LinuxPlayer = 13
-    }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (OperatingSystem.IsWindows())
-                {
-                    return RuntimePlatform.WindowsPlayer;
-                }
-                return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-            }
-        }
 
         // QUIZ_DATA_PATH, else $HOME/.quizapp; read on each access.
         public static string persistentDataPath
