@@ -337,10 +337,6 @@ public class CMenuScreen : CBaseComponent {
     }
     m_dictAllChallengeButtons.Clear();
 
-    int oIndex = 0;
-    int yIndex = 0;
-    int cIndex = 0;
-    int hIndex = 0;
     foreach (var entry in CNetworkManager.Challenges) {
       GameObject newListing = null;
       CChallengeQuizListing listing = null;
@@ -350,18 +346,14 @@ public class CMenuScreen : CBaseComponent {
         listing = newListing.GetComponent<CChallengeQuizListing>();
         listing.vSetEntry(entry);
         m_dictOpenChallengeButtons.Add(listing, newListing);
-        ++oIndex;
 
         newListing = NGUITools.AddChild(ChallengesTable.gameObject, OpenChallengePrefab._gameobject);
-        ++yIndex;
       }
       else if (entry.fOutgoing && !entry.fCompleted) {
         newListing = NGUITools.AddChild(ChallengesTable.gameObject, YourChallengePrefab._gameobject);
-        ++cIndex;
       }
       else if (entry.fCompleted) {
         newListing = NGUITools.AddChild(ChallengesTable.gameObject, OldChallengePrefab._gameobject);
-        ++hIndex;
       }
       if (newListing) {
         newListing.SetActive(true);
