@@ -63,7 +63,7 @@ public class CChallengeEntry : CProductEntry
 		m_JSONObject.SetField( "QS", jsonNewQuestions );
 	}
 
-	// Convinience getters/setters.
+	// Convenience getters/setters.
 	public bool fCompleted
 	{
 		get

@@ -72,7 +72,7 @@ public class CProductEntry : System.IComparable
         // Exact type match only, so subclasses such as CTournamentEntry also throw here.
         if( p_Other.GetType() != typeof( CProductEntry ) )
         {
-            throw new Exception( "CRegistryEntry compared to invalid type \"" + p_Other.GetType() + "\"" );
+            throw new Exception( "CProductEntry compared to invalid type \"" + p_Other.GetType() + "\"" );
         }
 
         // Upper-casing and then comparing ordinally gives a case-insensitive sort by name.

@@ -166,7 +166,7 @@ public class CQuestionInfo
         return m_JSONObject;
     }
 
-    // Convinience getters/setters
+    // Convenience getters/setters
     public string ProductName { get; protected set; }
 
     public Texture2D RecogImage { get; protected set; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A <see cref="SMLevelProgress"/> instance that allows direct modification
+/// A <see cref="SMILevelProgress"/> instance that allows direct modification
 /// of the progress.
 /// </summary>
 public class SMLevelProgress : SMILevelProgress
