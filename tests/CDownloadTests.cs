@@ -1,4 +1,4 @@
-// Job 19: images and data downloaded from the gateway, saved under persistentDataPath and read back while young.
+// Images and data downloaded from the gateway, saved under persistentDataPath and read back while young.
 using System;
 using System.IO;
 using UnityEngine;

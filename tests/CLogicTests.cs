@@ -1,4 +1,4 @@
-// Jobs 20 to 24 through their public calls, inside the running app.
+// The app's logic classes through their public calls, inside the running app.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-// Job 17: the music box's tracks, fades and volumes, and the volumes kept across runs.
+// The music box's tracks, fades and volumes, and the volumes kept across runs.
 using UnityEngine;
 using Xunit;
 

@@ -29,7 +29,7 @@ public class CNetworkTests : CAppTest
     }
 
     [Fact]
-    public void EachCallOfTheJobsReadsTheUsersData()
+    public void EachGatewayReadReturnsTheUsersData()
     {
         vRun("wait 0.1");
         strLogin("mara.quill", "quill-417");

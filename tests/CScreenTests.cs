@@ -1,4 +1,4 @@
-// Job 16 (screen transitions) and job 18 (platform scaling).
+// Screen transitions and platform scaling.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
