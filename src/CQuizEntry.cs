@@ -37,27 +37,27 @@ public class CQuizEntry
         // Setup the Quiz's Questions from Questions defined by the Product
 
         // Create an LTTable so that the questions can be balanced out using their weights
-        CLTTable tmpQuestions = new CLTTable();
+        CLTTable QuestionTable = new CLTTable();
 
         // Add all the Product Questions
         foreach (CQuestionInfo Question in p_Product.lstAvailableQuestions)
         {
             CLTValue<CQuestionInfo> NewEntry = new CLTValue<CQuestionInfo>(Question, Question.rWeight, true, Question.fGuaranteed);
-            tmpQuestions.vAddEntry(NewEntry);
+            QuestionTable.vAddEntry(NewEntry);
         }
 
         // Set the number of questions to pull randomly from the table
-        tmpQuestions.Count = p_nQuestionCount;
+        QuestionTable.Count = p_nQuestionCount;
 
         // Unsort with 50 Shuffles (adjust for speed)
-        List<ILTObject> lstDump = CTools.lstUnsort(tmpQuestions.Results);
+        List<ILTObject> lstPicked = CTools.lstUnsort(QuestionTable.Results);
 
-        for (int i = 0; i < lstDump.Count; i++)
+        for (int i = 0; i < lstPicked.Count; i++)
         {
             // Turn ILTObject back into it's original CLTValue type
             // Pull the CQuestionInfo From it
             // and add that CQuestionInfo to the Quiz
-            CQuestionInfo Question = (lstDump[i] as CLTValue<CQuestionInfo>).Value;
+            CQuestionInfo Question = (lstPicked[i] as CLTValue<CQuestionInfo>).Value;
             rTotalWeight += Question.rPointWeight;
             lstQuestions.Add(Question);
         }

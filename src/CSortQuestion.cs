@@ -24,10 +24,10 @@ public class CSortQuestion : CBaseQuestion {
         m_nSlotsNeeded = Mathf.Min(p_Question.dictSortAnswers.Count, 4);
         m_dictSortOrder.Clear();
         while(m_dictSortOrder.Count != m_nSlotsNeeded){
-            var pAnswer = CRandomizer.GetRandomKey<string>(p_Question.dictSortAnswers);
-            if(m_dictSortOrder.ContainsKey(pAnswer))
+            var answer = CRandomizer.GetRandomKey<string>(p_Question.dictSortAnswers);
+            if(m_dictSortOrder.ContainsKey(answer))
                 continue;
-            m_dictSortOrder.Add(pAnswer, p_Question.dictSortAnswers[pAnswer]);
+            m_dictSortOrder.Add(answer, p_Question.dictSortAnswers[answer]);
         }
         //show/hide answers depending on how many we really need
         for(int i = 0; i < AnswerButtons.Count; ++i)
