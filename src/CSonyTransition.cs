@@ -92,14 +92,14 @@ public class CSonyTransition : SMTransition
         this.Panel.alpha = Mathf.Clamp(this.m_rProgress * 4.0f, 0, 1.0f);
         this.LoadingSprite.fillAmount = this.m_rProgress;
 
-        var bIsLoadingMap = false;
+        var bIsLoadingBG = false;
         if (CGlobals.InterimData.OpenRegistry != null)
         {
-            bIsLoadingMap = CGlobals.InterimData.OpenRegistry.fIsLoadingBG;
+            bIsLoadingBG = CGlobals.InterimData.OpenRegistry.fIsLoadingBG;
         }
 
         // Continue fading for at least the duration, plus loading
-        return (p_rElapsed < this.Duration) || bIsLoadingMap;
+        return (p_rElapsed < this.Duration) || bIsLoadingBG;
     }
 
     protected override YieldInstruction LoadLevel()
