@@ -871,7 +871,7 @@ public class CNetworkManager : SingletonComponent<CNetworkManager>
             // The file exists and is not too old, so do what needs to be done.
             else
             {
-                // Fix up the URL for various platforms.
+                // Every platform reads the local file through a file:// URL.
                 t_strFullPath = ("file://" + t_strFullPath);
 
                 WWW t_FileLoader = new WWW(t_strFullPath);
