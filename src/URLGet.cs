@@ -35,7 +35,6 @@ public class URLGet : Nullable
             m_Header = p_dictHeaders,
             m_cbResultWWW = p_cbResult,
             m_cbError = p_cbError,
-            m_rTimer = p_rTimeout,
             m_rTimeout = p_rTimeout,
             m_Sender = p_Sender
         };
@@ -57,7 +56,6 @@ public class URLGet : Nullable
             m_FormData = p_FormData,
             m_cbResultWWW = p_cbResult,
             m_cbError = p_cbError,
-            m_rTimer = p_rTimeout,
             m_rTimeout = p_rTimeout,
             m_Sender = p_Sender
         };

@@ -45,7 +45,7 @@ public class URLPost : Nullable
         t_Post.m_cbResultString = null;
         t_Post.m_cbResultJSON = null;
         t_Post.m_cbError = p_cbError;
-        t_Post.m_rTimer = t_Post.m_rTimeout = p_rTimeout;
+        t_Post.m_rTimeout = p_rTimeout;
         t_Post.m_Sender = p_Sender;
 
         if (p_fStart)
@@ -66,7 +66,7 @@ public class URLPost : Nullable
         t_Post.m_cbResultString = null;
         t_Post.m_cbResultJSON = null;
         t_Post.m_cbError = p_cbError;
-        t_Post.m_rTimer = t_Post.m_rTimeout = p_rTimeout;
+        t_Post.m_rTimeout = p_rTimeout;
         t_Post.m_Sender = p_Sender;
 
         if (p_fStart)
